@@ -16,6 +16,8 @@ public class TentacleSound : MonoBehaviour {
 			Instance = this;
 		}
 		_tSounds = Resources.LoadAll<AudioClip> ("Tentacle");
+		// The list is static, so a reloaded scene starts it afresh.
+		_iLastUsed.Clear ();
 		_iLastUsed.Add (Random.Range (0, _tSounds.Length));
 		_iLastUsed.Add (Random.Range (0, _tSounds.Length));
 		_iLastUsed.Add (Random.Range (0, _tSounds.Length));
