@@ -40,7 +40,7 @@ public class GameTests
 
     static T Find<T>(string name) where T : UnityEngine.Object => UnityEngine.Object.FindObjectsOfType<T>().First(o => o.name == name);
 
-    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f, expected + " expected, got " + actual);
+    static void Near(Vector3 expected, Vector3 actual) => Assert.True((expected - actual).magnitude < 1e-3f);
 
     static float CurtainHeight => Find<SetFade>("Curtain").transform.position.y;
 

@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force,
-        Acceleration,
         Impulse,
         VelocityChange
     }
@@ -33,9 +32,9 @@ namespace UnityEngine
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
-            if (mode == ForceMode.Force || mode == ForceMode.Impulse)
+            if (mode != ForceMode.VelocityChange)
                 force = force / mass;
-            velocity += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+            velocity += mode == ForceMode.Force ? force * Time.fixedDeltaTime : force;
         }
 
         /// <summary>
