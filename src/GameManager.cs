@@ -125,8 +125,9 @@ public class GameManager : MonoBehaviour
             yield return new WaitForFixedUpdate();
         }
         fTimer = durationStandBy;
-        // The next challenge is swapped in only once the screen is fully closed, so the player
-        // never sees the change.
+        // The finished challenge is swapped for the next only once the screen is fully closed, so
+        // the player never sees the change.
+        CurrentChallenge.gameObject.SetActive(false);
         GetNextChallenge();
         LabPipe.PipeSound(1);
         while (fTimer >= 0)

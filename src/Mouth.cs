@@ -127,6 +127,7 @@ public class Mouth : MonoBehaviour
         if(t!=null && _tTarget==null)
         {
             _tTarget=t;
+            _bTargetInMouth=false;
         }
     }
 

@@ -54,8 +54,9 @@ public class SubjectContener : MonoBehaviour
         // 270, so the gap is 360, which gives 0.
         while(Mathf.Abs(_tTop.localRotation.eulerAngles.x - _fWantedAngle)%360 >1f)
         {
-            // Turns the lid at 30 degrees per second in the given direction.
-            float fX = _tTop.localRotation.eulerAngles.x+ fDir*TOP_ROT_SPEED*Time.deltaTime;
+            // Turns the lid at 30 degrees per second in the given direction, never past the wanted
+            // angle, so a long frame cannot step over it.
+            float fX = _tTop.localRotation.eulerAngles.x+ fDir*Mathf.Min(TOP_ROT_SPEED*Time.deltaTime, Mathf.Abs(Mathf.DeltaAngle(_tTop.localRotation.eulerAngles.x, _fWantedAngle)));
             _tTop.localRotation = Quaternion.Euler(new Vector3(fX,0,0));
             yield return null;
         }

@@ -139,8 +139,9 @@ public class Tentacle : MonoBehaviour {
 			TentacleRBs [a].interpolation = RigidbodyInterpolation.Interpolate;
 
 			TentacleSCs [a] = TentacleGOs [a].AddComponent<SphereCollider> ();
-			// Collider radius is CellSize, while the mesh ring radius is half of that.
-			TentacleSCs [a].radius = CellSize;
+			// Collider radius is half of CellSize, as for the mesh ring, so cells one rest length
+			// apart touch without overlapping.
+			TentacleSCs [a].radius = CellSize * 0.5f;
 			TentacleSCs [a].sharedMaterial = TentaclePHMat;
 
 			TentacleSJs [a] = TentacleGOs [a].AddComponent<SpringJoint> ();
@@ -197,7 +198,7 @@ public class Tentacle : MonoBehaviour {
 			Vector3 posCur = TentacleGOs [a].transform.position;
 			Vector3 posNex = TentacleGOs [a + 1].transform.position;
 
-			Vector3 range = (posNex - posPre) * 0.5f;
+			Vector3 range = (posNex + posPre) * 0.5f;
 			Vector3 dir = posCur - range;
 			TentacleRBs [a].AddForce (dir * TensForce * 2 * CellWeight);
 			TentacleRBs [a - 1].AddForce (-dir * TensForce * CellWeight);

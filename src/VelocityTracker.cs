@@ -24,7 +24,7 @@ public class VelocityTracker : MonoBehaviour {
 		_RB.MovePosition (_Parent.position - (_Parent.forward * 0.1f));
 		_RB.MoveRotation (Quaternion.AngleAxis(_RotationOffset.x, _Parent.right) *
 		Quaternion.AngleAxis(_RotationOffset.y, _Parent.up) *
-		Quaternion.AngleAxis(_RotationOffset.z, _Parent.right) *
+		Quaternion.AngleAxis(_RotationOffset.z, _Parent.forward) *
 		Quaternion.AngleAxis(180, _Parent.up) *
 		_Parent.rotation);
 

@@ -93,6 +93,11 @@ public class GameTests
         Assert.Equal(new[] { Current._TargetList[1] }, Current._RemainingTargets);
         Run(4.1f);
         Assert.False(food.gameObject.activeSelf);
+        // A second target is taken into the mouth too.
+        Target second = Current._TargetList[1];
+        second.transform.position = mouth.transform.position + new Vector3(0.1f, 0, 0);
+        Run(1f);
+        Assert.Same(mouth.transform, second.transform.parent);
     }
 
     [Fact]
@@ -127,10 +132,11 @@ public class GameTests
     public void TheLastObjectiveShowsTheNextChallengeWhileTheCurtainIsClosed()
     {
         Run(6f);
-        Challenge second = GameManager._Instance._RemainingChallengeList[0];
+        Challenge first = Current, second = GameManager._Instance._RemainingChallengeList[0];
         Current._TargetList.ForEach(Feed);
         Run(1f);
         Assert.True(second.gameObject.activeSelf);
+        Assert.False(first.gameObject.activeSelf);
         Assert.Equal(0, CurtainHeight, 3);
         Run(2f);
         Assert.Same(second, Current);
@@ -214,6 +220,16 @@ public class GameTests
         Assert.Equal(new[] { 2, 5, 8 }, cells.Where(c => c.GetComponentsInChildren<TentacleSndTrigger>().Any()).Select(c => c.Index));
         Assert.Same(tentacle._GripControl, cells[8].GetComponentsInChildren<GrabObject>().Single()._GripControl);
         Assert.Equal(9 * 8, tentacle._tMesh.vertices.Length);
+
+        // A straight, evenly spaced chain is at rest, wherever it stands, and its cells touch
+        // without setting off their own sound triggers.
+        for (int a = 0; a < 9; a++)
+            cells[a].transform.position = new Vector3(100, 0, 2 * a);
+        Vector3[] velocities = tentacle.TentacleRBs.Select(rb => rb.velocity).ToArray();
+        Run(0.02f);
+        for (int a = 1; a < 8; a++)
+            Near(velocities[a], tentacle.TentacleRBs[a].velocity);
+        Assert.DoesNotContain("plays Tentacle", log.ToString());
 
         Rigidbody tip = tentacle.TentacleRBs[8];
         Vector3 before = tip.velocity;

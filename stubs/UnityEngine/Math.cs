@@ -148,6 +148,12 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) => System.Math.Clamp(value, min, max);
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float Min(float a, float b) => System.Math.Min(a, b);
+
+        /// <summary>
+        /// The shortest turn from current to target, in -180..180 degrees.
+        /// </summary>
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
     }
 
     public static class Random
