@@ -113,12 +113,11 @@ public class GameManager : MonoBehaviour
         if (SetFloatValue != null)
             SetFloatValue.Invoke(fValue);
         LabPipe.PipeSound(0);
-        float InfadeLength = durationIn;
         // Uses >= so the last step writes a value at or past the end; with durationIn 1 and a 0.02
         // step about 51 values are sent.
         while (fTimer >= 0)
         {
-            fValue = 1f - (fTimer / InfadeLength);
+            fValue = 1f - (fTimer / durationIn);
             fTimer -= Time.fixedDeltaTime;
             if (SetFloatValue != null)
                 SetFloatValue.Invoke(fValue);
@@ -152,12 +151,11 @@ public class GameManager : MonoBehaviour
         Debug.Log("Start Close for "+durationStandBy);
 		float fTimer = durationIn;
         LabPipe.PipeSound(0);
-        float InfadeLength = durationIn;
         // With a zero durationIn this loop is skipped, which avoids dividing by zero in the ratio
         // below.
         while (fTimer > 0)
         {
-            fValue = 1f - (fTimer / InfadeLength);
+            fValue = 1f - (fTimer / durationIn);
             fTimer -= Time.fixedDeltaTime;
             if (SetFloatValue != null)
                 SetFloatValue.Invoke(fValue);
@@ -217,10 +215,9 @@ public class GameManager : MonoBehaviour
         LabPipe.PipeSound(0);
         if (SetFloatValue != null)
             SetFloatValue.Invoke(fValue);
-        float InfadeLength = durationIn;
         while (fTimer > 0)
         {
-            fValue = 1f - (fTimer / InfadeLength);
+            fValue = 1f - (fTimer / durationIn);
             fTimer -= Time.fixedDeltaTime;
             if (SetFloatValue != null)
                 SetFloatValue.Invoke(fValue);
