@@ -36,7 +36,7 @@ public class GrabObject : MonoBehaviour
         {
             // Grabs only when nothing is held and no joint is assigned, so one hand holds one
             // object.
-            if (_GripControl && _GripControl && _GripControl.Device().GetPress(SteamVR_Controller.ButtonMask.Trigger) && !joint && !_Grabbed)
+            if (_GripControl && _GripControl.Device().GetPress(SteamVR_Controller.ButtonMask.Trigger) && !joint && !_Grabbed)
             {
                 // Creating new object with rigidbody on it (temporaire).
                 GameObject newObject = new GameObject("ViveGrip Joint");
@@ -76,7 +76,7 @@ public class GrabObject : MonoBehaviour
     {
         if (other.GetComponent<ViveGrip_Grabbable>())
         {
-            if (_GripControl && _GripControl && _GripControl.Device().GetPress(SteamVR_Controller.ButtonMask.Trigger) && !joint && !_Grabbed)
+            if (_GripControl && _GripControl.Device().GetPress(SteamVR_Controller.ButtonMask.Trigger) && !joint && !_Grabbed)
             {
                 // Creating new object with rigidbody on it (temporaire).
                 GameObject newObject = new GameObject("ViveGrip Joint");
