@@ -22,13 +22,13 @@ public class GameManager : MonoBehaviour
     {
         // Every challenge starts hidden; they are then shown one at a time in the order
         // FindObjectsOfType returned them.
-        foreach (var challenges in FindObjectsOfType<Challenge>())
+        foreach (var challenge in FindObjectsOfType<Challenge>())
         {
-            if (!_RemainingChallengeList.Contains(challenges))
+            if (!_RemainingChallengeList.Contains(challenge))
             {
-                _RemainingChallengeList.Add(challenges);
+                _RemainingChallengeList.Add(challenge);
             }
-            challenges.gameObject.SetActive(false);
+            challenge.gameObject.SetActive(false);
         }
 
         // Runs with a zero fade-in: the screen jumps to fully closed, holds 5 seconds, then opens
